@@ -77,7 +77,7 @@ public class EnemyController : MonoBehaviour
             // setting speed to 0.
             if(Points.Count < 2)
             {
-                if(transform.position.x != Points[CurrentPoint].transform.position.x && transform.position.z != Points[CurrentPoint].transform.position.z)
+                if(transform.position.x != Points[CurrentPoint].transform.position.x || transform.position.z != Points[CurrentPoint].transform.position.z)
                 {
                     transform.position = Vector3.MoveTowards(transform.position, new Vector3(Points[CurrentPoint].transform.position.x,transform.position.y,Points[CurrentPoint].transform.position.z), speed * Time.deltaTime);
                 }else

@@ -335,11 +335,12 @@ public class GameManager : MonoBehaviour
             p = true;
         }
 
-        // Per-zone kills and sightings are totalled and reset here; enemigosTotal is only saved on
-        // a new game, not here.
+        // Per-zone kills and sightings are totalled, saved and reset here.
         this.enemigosTotal += enemigosZona;
+        PlayerPrefs.SetInt("enemigosTotal", enemigosTotal);
         this.enemigosZona = 0;
         this.vistoZona = false;
+        PlayerPrefs.SetInt("vistoZona", 0);
 
         // Comprobar ultimo logros antes de pasar a la escena final y mostrar logros
         if(this.zona == 3){

@@ -538,11 +538,15 @@ public class PlayerController : MonoBehaviour
     //Metodo para cuando golpea a un enemigo el player
     public void enemigoGolpeaPlayer(GameObject other)
     {
-        other.GetComponent<EnemyController>().muerto = true;
-        // Enemy is flagged dead at once but its parent is removed after 3.5 seconds, leaving time
-        // for a death animation.
-        Destroy(other.transform.parent.gameObject, 3.5f);
-        GameManager.Instance.SetEnemigosZona();
+        // An enemy already dying is not defeated or counted again.
+        if(!other.GetComponent<EnemyController>().muerto)
+        {
+            other.GetComponent<EnemyController>().muerto = true;
+            // Enemy is flagged dead at once but its parent is removed after 3.5 seconds, leaving time
+            // for a death animation.
+            Destroy(other.transform.parent.gameObject, 3.5f);
+            GameManager.Instance.SetEnemigosZona();
+        }
         // Bounce after a stomp at half jump strength.
         MoveDir.y = jumpSpeed / 2;
     }

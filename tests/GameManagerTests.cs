@@ -75,6 +75,14 @@ public class GameManagerTests
         gm = Nuevo();
         Assert.Equal("0,1,4,8", Logros(gm));
         Assert.Equal((2, 3), (gm.GetZona(), gm.GetRespawn()));
+
+        // Reloaded: the sighting stayed in its zone, and the kills count toward the ending.
+        for (int i = 0; i < 13; i++) gm.SetEnemigosZona();
+        gm.ComprobarLogrosZonas();
+        Assert.Equal("0,1,2,4,6,8", Logros(gm));
+        gm = Nuevo();
+        gm.ComprobarLogrosZonas();
+        Assert.False(gm.GetFinal());
     }
 
     [Fact]

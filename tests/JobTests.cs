@@ -207,6 +207,11 @@ public class JobTests
         // Still hurt, so touching does nothing: landing on it kills it.
         Assert.Contains("vida2no", Play("*50", "Jump Vertical=1", "Vertical=1*40"));
         Assert.True(Find("Enemigo B").GetComponent<EnemyController>().muerto);
+        // Bouncing off it while it dies doesn't count it again.
+        GameManager.Instance.EliminarLogros();
+        GameManager.Instance.SetEnemigosZona();
+        GameManager.Instance.ComprobarLogrosZonas();
+        Assert.Contains("8", Logros());
     }
 
     [Fact]
