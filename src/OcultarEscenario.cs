@@ -5,21 +5,21 @@ using UnityEngine;
 /// </summary>
 public class OcultarEscenario : MonoBehaviour
 {
-    private MeshRenderer meshCollider;
+    private MeshRenderer meshRenderer;
     // Start is called before the first frame update
     void Start()
     {
-        meshCollider = GetComponent<MeshRenderer>();
+        meshRenderer = GetComponent<MeshRenderer>();
     }
 
     private void OnTriggerEnter(Collider other) {
         if(other.tag == "Escenario"){
-            meshCollider.enabled = false;   
+            meshRenderer.enabled = false;   
         }
     }
     private void OnTriggerExit(Collider other) {
         if(other.tag == "Escenario"){
-            meshCollider.enabled = true;
+            meshRenderer.enabled = true;
         }
     }
 }
