@@ -41,7 +41,7 @@ public class CameraControl : MonoBehaviour
         
         // Lerp by FollowSpeed * deltaTime closes that fraction of the gap each frame, giving a
         // smooth lag.
-        transform.position = Vector3.Lerp(transform.transform.position, new Vector3(CameraPosition.transform.position.x, CameraPosition.transform.position.y, CameraPosition.transform.position.z), FollowSpeed * Time.deltaTime);
+        transform.position = Vector3.Lerp(transform.position, CameraPosition.transform.position, FollowSpeed * Time.deltaTime);
         TempRot.transform.LookAt(CameraPivot.transform);
     }
 }
