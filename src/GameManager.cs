@@ -359,7 +359,7 @@ public class GameManager : MonoBehaviour
                 p = true;
             }
             
-            if(Logros[16] == false && floresRecogidas == 8){
+            if(Logros[16] == false && floresRecogidas == floresPorRecoger.Length){
                 Logros[16] = true;
                 p = true;
             }

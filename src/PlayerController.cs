@@ -75,7 +75,7 @@ public class PlayerController : MonoBehaviour
 
         vida2no.SetActive(false);
         control = GetComponent<CharacterController>();
-        vidaPlayer = 2;
+        vidaPlayer = GameManager.Instance.GetMaxVidasPlayer();
 
         florText.SetText(GameManager.Instance.GetFlores().ToString(), true);
         pVidaText.SetText(GameManager.Instance.GetPocionesVida().ToString(), true);
