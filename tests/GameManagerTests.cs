@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The rules that the game's jobs rest on, through the real GameManager.Instance.
+/// The rules that play rests on, through the real GameManager.Instance.
 /// </summary>
 public class GameManagerTests
 {

@@ -5,14 +5,14 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of the game, played through the example's scenes from input lines as a player
-/// types them.
+/// One test for each thing a player can do, played through the example's scenes from input lines
+/// as a player types them.
 /// </summary>
-public class JobTests
+public class PlayTests
 {
     Game game;
 
-    public JobTests()
+    public PlayTests()
     {
         Console.SetOut(TextWriter.Null);
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "game-tests-playerprefs.txt");
