@@ -538,10 +538,11 @@ public class PlayerController : MonoBehaviour
     //Metodo para cuando golpea a un enemigo el player
     public void enemigoGolpeaPlayer(GameObject other)
     {
+        EnemyController enemigo = other.GetComponent<EnemyController>();
         // An enemy already dying is not defeated or counted again.
-        if(!other.GetComponent<EnemyController>().muerto)
+        if(!enemigo.muerto)
         {
-            other.GetComponent<EnemyController>().muerto = true;
+            enemigo.muerto = true;
             // Enemy is flagged dead at once but its parent is removed after 3.5 seconds, leaving time
             // for a death animation.
             Destroy(other.transform.parent.gameObject, 3.5f);
